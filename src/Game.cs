@@ -17,6 +17,8 @@ public class Game
     
     public List<GameWord> Words => _state.Words;
 
+    public int Difficulty => _state.Difficulty;
+
     public bool IsWin { get; private set; }
     public bool IsGameOver { get; private set; }
 
@@ -123,8 +125,8 @@ public class Game
     /// <param name="e">KeyboardEventArgs</param>
     public void HandleKey(KeyboardEventArgs e)
     {
-        // Only a win freezes input; after the last failed guess, keys still reach the final row.
-        if (IsWin)
+        // A finished game, won or lost, freezes input.
+        if (IsGameOver)
         {
             return;
         }
@@ -161,7 +163,7 @@ public class Game
 
     /// <summary>
     /// Sets the difficulty.
-    /// Implicitly clamps between 1 and the maximum allowed difficulty.
+    /// Implicitly clamps between 1 and the highest difficulty whose gradient keeps two stops.
     /// </summary>
     /// <param name="diff">int</param>
     public void SetDifficulty(int diff)
@@ -173,21 +175,21 @@ public class Game
             _state.Difficulty = 1;
         }
 
-        if (_state.Difficulty > _state.MaxDistance)
+        if (_state.Difficulty > _state.MaxDistance - 2)
         {
-            _state.Difficulty = _state.MaxDistance;
+            _state.Difficulty = _state.MaxDistance - 2;
         }
         
         OnChange?.Invoke();
     }
 
     /// <summary>
-    /// IsWin only ever turns on here. Every row is recomputed, and rows with a blank letter return
-    /// -1, so they never count as a win.
+    /// IsWin only ever turns on here. Every submitted (locked) row is recomputed; a row that was
+    /// typed but refused, and saved that way, stays unscored after a load.
     /// </summary>
     private void Evaluate()
     {
-        foreach (GameWord word in _state.Words)
+        foreach (GameWord word in _state.Words.Where(w => w.Locked))
         {
             IsWin |= word.CalculateDistance(_answer) == 0;
         }
@@ -418,8 +420,8 @@ public class Game
 
         // Map the value with the boundaries provided
         int max_difficulty = _state.MaxDistance - _state.Difficulty;
-        // The gradient has MaxDistance - Difficulty stops, for example 25 - 1 = 24. Difficulty
-        // equal to MaxDistance gives zero stops, and one stop gives Map a zero-width source range.
+        // The gradient has MaxDistance - Difficulty stops, for example 25 - 1 = 24. SetDifficulty
+        // keeps at least two, so Map never gets a zero-width source range.
         var blender_colors = new Util.Color[max_difficulty];
         
         // Create an array containing stops

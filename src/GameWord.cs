@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace Distle.Logic;
 
@@ -7,7 +8,10 @@ public class GameWord
 {
     public List<GameLetter> Letters { get; set; }
 
-    public bool Locked { get; private set; }
+    /// <summary>
+    /// Marks a submitted row. It is saved with the state, so a load scores only submitted rows.
+    /// </summary>
+    [JsonProperty] public bool Locked { get; private set; }
 
     public GameWord(int length = 5)
     {
