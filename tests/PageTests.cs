@@ -33,7 +33,7 @@ public class PageTests : BunitContext
         return page.FindAll(".board .row")[row].QuerySelectorAll(".cell").All(c => !c.GetAttribute("style")!.Contains("transparent"));
     }
 
-    private string[] Legend(IRenderedComponent<App> page)
+    private static string[] Legend(IRenderedComponent<App> page)
     {
         return page.FindAll(".legend .cell").Select(c => c.GetAttribute("style")!).ToArray();
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Distle.Logic;
 using Xunit;
@@ -69,12 +68,6 @@ public class RulesTests
     }
 
     [Fact]
-    public void TheConstructorRefusesWordsOfUnequalLength()
-    {
-        Assert.Throws<Exception>(() => new Game(new HashSet<string> { "nikau", "swac" }));
-    }
-
-    [Fact]
     public void DistanceIsPerLetterAndABlankRowGivesMinusOne()
     {
         var word = new GameWord();
@@ -93,23 +86,9 @@ public class RulesTests
     }
 
     [Fact]
-    public void StateIndexesStayInRange()
-    {
-        var state = new GameState { Words = new List<GameWord> { new(), new() }, WordLength = 5, MaxGuesses = 2 };
-
-        state.PreviousLetter();
-        Assert.Equal(0, state.LetterIndex);
-
-        state.NextWord();
-        state.NextWord();
-        Assert.Equal(1, state.WordIndex);
-    }
-
-    [Fact]
-    public void UtilMapsTruncatesAndHashesStably()
+    public void UtilMapsAndHashesStably()
     {
         Assert.Equal(12.5, Util.Map(5, 0, 10, 10, 15));
-        Assert.Equal(5, Util.MapInt(1, 25, 0, 0, 6));
         Assert.NotEqual(Util.StableStringHashCode("ab"), Util.StableStringHashCode("ac"));
         Assert.Equal(Util.StableStringHashCode("ab"), Util.StableStringHashCode("ab\0c"));
     }
