@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using AngleSharp.Dom;
 using Bunit;
 using Distle.Logic;
 using Xunit;
@@ -23,14 +24,19 @@ public class PageTests : BunitContext
         }
     }
 
+    private static IHtmlCollection<IElement> Cells(IRenderedComponent<App> page, int row)
+    {
+        return page.FindAll(".board .row")[row].QuerySelectorAll(".cell");
+    }
+
     private static string Text(IRenderedComponent<App> page, int row)
     {
-        return string.Concat(page.FindAll(".board .row")[row].QuerySelectorAll(".cell").Select(c => c.TextContent));
+        return string.Concat(Cells(page, row).Select(c => c.TextContent));
     }
 
     private static bool Coloured(IRenderedComponent<App> page, int row)
     {
-        return page.FindAll(".board .row")[row].QuerySelectorAll(".cell").All(c => !c.GetAttribute("style")!.Contains("transparent"));
+        return Cells(page, row).All(c => !c.GetAttribute("style")!.Contains("transparent"));
     }
 
     private static string[] Legend(IRenderedComponent<App> page)
@@ -63,7 +69,7 @@ public class PageTests : BunitContext
         var page = Render<App>();
 
         Type(page, Play.Answer() + "\n");
-        Assert.All(page.FindAll(".board .row")[0].QuerySelectorAll(".cell"), c => Assert.Contains(Green, c.GetAttribute("style")));
+        Assert.All(Cells(page, 0), c => Assert.Contains(Green, c.GetAttribute("style")));
         Assert.Contains("1/6", page.Find("pre").TextContent);
 
         Type(page, "nikau\n");
