@@ -180,6 +180,7 @@ public class Game
             _state.Difficulty = _state.MaxDistance - 2;
         }
         
+        UpdateColors();
         OnChange?.Invoke();
     }
 

@@ -44,6 +44,11 @@ public class PageTests : BunitContext
         return page.FindAll(".legend .cell").Select(c => c.GetAttribute("style")!).ToArray();
     }
 
+    private static string[] Row(IRenderedComponent<App> page)
+    {
+        return Cells(page, 0).Select(c => c.GetAttribute("style")!).ToArray();
+    }
+
     [Fact]
     public void PlayScoresAWordOfTheListAndRefusesTheRest()
     {
@@ -119,15 +124,19 @@ public class PageTests : BunitContext
     public void DifficultyChangesTheLegendAndIsClampedOnTheInput()
     {
         var page = Render<App>();
+        Type(page, "nikau\n");
         var before = Legend(page);
+        var row = Row(page);
 
         page.Find("input").Change("10");
         Assert.Equal("10", page.Find("input").GetAttribute("value"));
         Assert.NotEqual(before, Legend(page));
+        Assert.NotEqual(row, Row(page));
 
         page.Find("input").Change("0");
         Assert.Equal("1", page.Find("input").GetAttribute("value"));
         Assert.Equal(before, Legend(page));
+        Assert.Equal(row, Row(page));
     }
 
     [Fact]
