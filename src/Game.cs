@@ -72,6 +72,9 @@ public class Game
         {
             _state.Words.Add(new GameWord(_state.WordLength));
         }
+
+        // The difficulty given here takes the same clamp as one set later.
+        SetDifficulty(difficulty);
         
         // The answer is computed once at construction, so a game left open past midnight keeps the
         // previous day's answer.

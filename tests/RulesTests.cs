@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Distle.Logic;
 using Xunit;
@@ -50,6 +51,11 @@ public class RulesTests
 
         Play.Type(game, "nikau\n");
         Assert.All(game.Words[0].Letters, l => Assert.NotEqual("transparent", l.Color));
+
+        var built = new Game(new HashSet<string>(DefaultWordList.Words), 6, 25);
+        Assert.Equal(23, built.Difficulty);
+        Play.Type(built, "nikau\n");
+        Assert.Equal(game.Words[0].Letters.Select(l => l.Color), built.Words[0].Letters.Select(l => l.Color));
     }
 
     [Fact]
