@@ -423,16 +423,16 @@ public class Game
         }
 
         // Map the value with the boundaries provided
-        int max_difficulty = _state.MaxDistance - _state.Difficulty;
+        int stop_count = _state.MaxDistance - _state.Difficulty;
         // The gradient has MaxDistance - Difficulty stops, for example 25 - 1 = 24. SetDifficulty
         // keeps at least two, so Map never gets a zero-width source range.
-        var blender_colors = new Util.Color[max_difficulty];
+        var blender_colors = new Util.Color[stop_count];
         
         // Create an array containing stops
-        for (int i = 0; i < max_difficulty; i++)
+        for (int i = 0; i < stop_count; i++)
         {
             // Map the current position stop to color stop interval
-            double mapped = Util.Map(i, 0, max_difficulty - 1, 0, colors.Length - 1);
+            double mapped = Util.Map(i, 0, stop_count - 1, 0, colors.Length - 1);
             
             // Get the colors between which we want to interpolate
             Util.Color color1 = colors[(int)Math.Floor(mapped)];
@@ -451,7 +451,7 @@ public class Game
         }
 
         // Get the array position to use
-        int at = (int) Math.Ceiling(Util.Map(value, min, max, 0, max_difficulty - 1));
+        int at = (int) Math.Ceiling(Util.Map(value, min, max, 0, stop_count - 1));
         
         // Get the corresponding color and return it as a string
         return blender_colors[at].ToCssRGB();
